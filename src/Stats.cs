@@ -16,6 +16,8 @@ public static class Stats
         ResearchUnlocked = false;
         CurrentResearchLevel = 0;
         HappinessCost = 0;
+        buildCountPrompt.activated = false;
+        foreach (Prompt p in PopulationChangePrompts) p.activated = false;
     }
     public static float OutputMultiplier = 1;
     public static List<Building> buildings = new List<Building>();
