@@ -67,8 +67,8 @@ public class GameController : MonoBehaviour
             EndWar();
         }
         // peaceLevel is set to warLevel + 10 on each raze and then rises by 1 per tick, so an
-        // offer appears 40 ticks after the first raze (-50), and again as wars deepen; the price
-        // equals its magnitude.
+        // offer comes with the raze that takes happiness under -50, -100 or -150; the price
+        // equals that depth.
         if(peaceLevel == -50 || peaceLevel == -100 || peaceLevel == -150){
             Stats.HappinessCost = Mathf.Abs(peaceLevel);
             PromptManager.instance.OpenPrompt(new Prompt(MyText.peopleIcon + "\nPeace Offer", "\n\n\nYour population offers you a second change. " + Mathf.Abs(peaceLevel) + MyText.coinIcon + " for peace ("+MyText.happyIcon+MyText.arrowRightIcon+"0)\n\n" + MyText.arrowLeftIcon + "Close\n" + MyText.arrowRightIcon + "Buy" + MyText.coinIcon, Stats.BuyHappiness, null, ButtonSprites.BuyButtons));
@@ -104,6 +104,8 @@ public class GameController : MonoBehaviour
         Stats.buildings.Add(smallestTile.building);
         if(smallestTile == FractalTile.instance.rootTile){
             PromptManager.instance.OpenPrompt(new Prompt("YOU LOST", "Your people" + MyText.peopleIcon + " were unhappy" + MyText.unhappyIcon +" for too long and your city was razed!\n\n" + MyText.arrowLeftIcon + "Quit\nRestart" + MyText.arrowRightIcon, RestartGame, OpenMenu, ButtonSprites.EndButtons));
+            // The game is lost: no peace offer may replace the prompt in this tick.
+            return;
         }
         warLevel = warLevel + -10;
         // Every raze pushes the next peace offer further away; see the check in StatUpdater.

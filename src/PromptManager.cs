@@ -102,6 +102,12 @@ public class PromptManager : MonoBehaviour
     {
         // Done again here because prompts filled in through the Inspector skip the constructor.
         p.text = NewLineReplacer(p.text);
+        // Saves the caller's button set so ClosePrompt can restore it; a prompt opened over another
+        // keeps the set the first one saved.
+        if (curPrompt == null)
+        {
+            oldButtonSet = PlayerInput.instance.curButtonSet;
+        }
         curPrompt = p;
         curPrompt.activated = true;
         promptOpen = true;
@@ -111,8 +117,6 @@ public class PromptManager : MonoBehaviour
         // ClosePrompt sets it back to 1.
         Time.timeScale = 0;
         promptHolder.SetActive(true);
-        // Saves the caller's button set so ClosePrompt can restore it.
-        oldButtonSet = PlayerInput.instance.curButtonSet;
         PlayerInput.SwitchButtons(curPrompt.buttonSet);
     }
 
@@ -123,14 +127,14 @@ public class PromptManager : MonoBehaviour
         promptHolder.SetActive(false);
         PlayerInput.SwitchButtons(oldButtonSet);
         // promptOpen stays true until the end of the frame, so the arrow press that closed the
-        // prompt isn't also read as game input that frame.
+        // prompt isn't also read as game input that frame; a prompt opened since keeps it true.
         StartCoroutine(_ClosePrompt());
     }
 
     IEnumerator _ClosePrompt()
     {
         yield return new WaitForEndOfFrame();
-        promptOpen = false;
+        promptOpen = curPrompt != null;
     }
 
     /// <summary>
@@ -138,6 +142,7 @@ public class PromptManager : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
+        Prompt answered = curPrompt;
 
         if (promptOpen && Input.GetKeyDown(KeyCode.RightArrow))
         {
@@ -149,8 +154,8 @@ public class PromptManager : MonoBehaviour
             curPrompt.yesEvent.Invoke();
 
             // A yes or no handler may have closed the prompt and set curPrompt to null, or opened
-            // another prompt. The null check avoids closing twice.
-            if(curPrompt != null && !curPrompt.dontAutoClose)
+            // another prompt. Only the answered prompt is closed, and never twice.
+            if(curPrompt == answered && !curPrompt.dontAutoClose)
             {
                 ClosePrompt();
             }                 
@@ -169,7 +174,7 @@ public class PromptManager : MonoBehaviour
             }
             
             
-            if (curPrompt != null && !curPrompt.dontAutoClose)
+            if (curPrompt == answered && !curPrompt.dontAutoClose)
             {
                 ClosePrompt();
             }

@@ -416,10 +416,12 @@ public class GameTests
     public void RazingTheRootLosesTheGame()
     {
         SkipTutorials();
+        // Four leaves: the root falls with the fifth raze, the one that also brings a peace offer due.
+        Press(Right, Right, Left, Right);
         Stats.Happiness = -1000;
         Wait(1);
         Press(Right);
-        Wait(2);
+        Wait(4);
         Assert.Equal("Razed", Root.building.name);
         Assert.Equal("YOU LOST", Title);
     }
