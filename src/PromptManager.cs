@@ -146,8 +146,8 @@ public class PromptManager : MonoBehaviour
 
         if (promptOpen && Input.GetKeyDown(KeyCode.RightArrow))
         {
-            // Titles containing this sprite tag get no click sound on yes.
-            if (!curPrompt.title.Contains("<sprite=7>"))
+            // Titles holding the research icon get no click sound on yes.
+            if (!curPrompt.title.Contains(MyText.researchIcon))
             {
                 SoundManager.PlaySFX(SFX.click, 1f, 0.95f, 1.05f);
             } 
