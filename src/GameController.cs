@@ -107,7 +107,7 @@ public class GameController : MonoBehaviour
             // The game is lost: no peace offer may replace the prompt in this tick.
             return;
         }
-        warLevel = warLevel + -10;
+        warLevel -= 10;
         // Every raze pushes the next peace offer further away; see the check in StatUpdater.
         peaceLevel = warLevel + 10;
     }
@@ -161,7 +161,6 @@ public class GameController : MonoBehaviour
         StartCoroutine(ResetBuildings());
         warInProgress = false;
         warLevel = 0;
-        return;
     }
     IEnumerator ResetBuildings(){
         yield return new WaitForEndOfFrame();
