@@ -29,7 +29,7 @@ public static class Stats
             if(buildings.Count >= 10 && !buildCountPrompt.activated){
                 PromptManager.instance.OpenPrompt(buildCountPrompt);
             }
-            return buildings.Where(b => b.name != "Razed").ToList().Count;
+            return buildings.Count(b => b.name != "Razed");
         }
     }
 
@@ -54,13 +54,13 @@ public static class Stats
         }
     }
     static float GetTotalBuildingOutput(string nameOfBuilding){
-        float totalOuput = 0;
+        float totalOutput = 0;
         foreach (var building in buildings.Where(b => b.name == nameOfBuilding))
         {
-            totalOuput += building.output;
+            totalOutput += building.output;
         }
         // Research scales all output; e.g. 30 raw food at multiplier 1.25 gives 37.5.
-        return totalOuput * OutputMultiplier;
+        return totalOutput * OutputMultiplier;
     }
     public static float Money{
         get;set;
@@ -75,9 +75,7 @@ public static class Stats
         get{
             // One coin a second per 1500 people, plus 1 during war while happiness falls; e.g.
             // 3000 people at peace gives 2.
-            float temp = Population / 1500;
-            int waring = (HappinessPrSec < 0 && GameController.instance.warInProgress) ? 1 : 0;
-            return temp + waring;
+            return Population / 1500 + (HappinessPrSec < 0 && GameController.instance.warInProgress ? 1 : 0);
         }
     }
     public static float HappinessPrSec{
