@@ -73,9 +73,6 @@ public class PlayerInput : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Input.GetKey(KeyCode.LeftArrow);
-        Input.GetKey(KeyCode.RightArrow);
-
         // Only edges change the sprite, so a key held over several frames keeps showing its
         // pressed sprite.
         if (Input.GetKeyDown(KeyCode.LeftArrow))

@@ -63,11 +63,9 @@ public class Tile : MonoBehaviour
         rightTile.oldBuilding = building;
 
         Vector2 nextPos = Vector2.zero;
-        Vector2 iconScale = Vector2.one;
         Vector2 size = sr.size;
         if (isSquare)
         {
-            iconScale.x = iconScale.x / 2;
             size.x = size.x / 2;
             // Each half is centred a quarter of the old size from the centre. For a width of 4,
             // the halves sit at -1 and +1, each 2 wide.
@@ -78,7 +76,6 @@ public class Tile : MonoBehaviour
         }
         else
         {
-            iconScale.y = iconScale.y / 2;
             size.y = size.y / 2;
             nextPos.y = nextPos.y - size.y / 2;
             leftTile.transform.localPosition = nextPos;
